@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Emotion_Equalizer
+{
+    public class ExtendedEntry : Entry
+    {
+        public static readonly BindableProperty HasBorderProperty = BindableProperty.Create("HasBorder", typeof(bool), typeof(ExtendedEntry), false, BindingMode.OneWay, null, null, null, null, null);
+
+        public bool HasBorder { get { return (bool)GetValue(HasBorderProperty); } set { SetValue(HasBorderProperty, value); } }
+    }
+}
