@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using Emotion_Equalizer.Controls;
 using Plugin.MediaManager;
 using Plugin.MediaManager.Abstractions;
 using Plugin.MediaManager.Abstractions.Enums;
@@ -400,8 +401,7 @@ namespace Emotion_Equalizer
             }
             else
             {
-                // This must match the BASE_URL value in Constants.
-                return new MediaFile("http://coaching-site.example/audio/" + fileName, MediaFileType.Audio);
+                return new MediaFile(Constants.BASE_URL + fileName, MediaFileType.Audio);
             }
         }
     }

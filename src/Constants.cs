@@ -13,8 +13,7 @@ namespace Emotion_Equalizer
         public static string is_switchedOn = "is_switchedOn";
 
         /// <summary>
-        /// The download base; AudioViewPage builds its stream URLs from the same host and path on
-        /// its own.
+        /// The download base, from which AudioViewPage also streams.
         /// </summary>
         public const string BASE_URL = "http://coaching-site.example/audio/";
 

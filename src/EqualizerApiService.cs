@@ -56,7 +56,7 @@ namespace Emotion_Equalizer
 
         private async Task<AOResult<TResult, EApiError?>> MakeApiCallAsync<TResult>(string apiMethod, Method methodType, object body = null)
         {
-            var client = new RestClient("https://equalizer-api.example/api/v1");
+            var client = new RestClient(Constants.EQUALIZER_API_URL);
             var request = new RestRequest(apiMethod, methodType);
 
             request.AddHeader("User-Agent", "Mobile");

@@ -15,6 +15,20 @@ namespace Emotion_Equalizer
         public static readonly BindableProperty SwipeEndCommandProperty =
             BindableProperty.Create("SwipeEndCommand", typeof(Command<double>), typeof(ExtendedSlider));
 
+        public ExtendedSlider()
+        {
+            DragStarted += (sender, e) =>
+            {
+                Touched = true;
+                SwipeBeginCommand?.Execute(Value);
+            };
+            DragCompleted += (sender, e) =>
+            {
+                Touched = false;
+                SwipeEndCommand?.Execute(Value);
+            };
+        }
+
         public bool Touched
         {
             get { return (bool)GetValue(TouchedProperty); }

@@ -104,7 +104,7 @@ namespace Emotion_Equalizer
             foreach (ScreenVariant variant in Enum.GetValues(typeof(ScreenVariant)))
             {
 				var link = new MainLink(variant.ToTitle());
-                if (variant != ScreenVariant.bases) {
+                if (variant != ScreenVariant.MoreInfo) {
 					link.VerticalOptions = LayoutOptions.Center;
 				} else {
 					link.Margin = new Thickness(30, 20, 0, 5);
@@ -258,7 +258,7 @@ namespace Emotion_Equalizer
 				string localPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FILE_NAMES[i]);
 				if (!File.Exists(localPath))
 				{
-					Uri uri = new Uri("http://audio-files.example/audio/" + FILE_NAMES[i]);
+					Uri uri = new Uri(Constants.BASE_URL + FILE_NAMES[i]);
 
 					try
 					{

@@ -114,21 +114,8 @@ namespace Emotion_Equalizer
 			// Handle login errors
 			if (error.HasValue)
 			{
-				switch (error.Value)
-				{
-					case EApiError.LoginInvalid:
-						await DisplayAlert("Error", "Incorrect login. Please enter correct login and try again", "OK");
-						return;
-					case EApiError.PasswordInvalid:
-						await DisplayAlert("Error", "Incorrect password. Please enter correct password and try again", "OK");
-						return;
-					case EApiError.NoInternent:
-						await DisplayAlert("Error", "Internet connection problem occured. Turn on your internet cоnnection and try again", "OK");
-						return;
-					case EApiError.ServerBroken:
-						await DisplayAlert("Error", "Server error occured. Please try again later", "OK");
-						return;
-				}
+				await ShowApiErrorAsync(this, error.Value);
+				return;
 			}
 
 			// Rebuilds the buttons from local purchase state; enabled flags are then read as "not
@@ -140,6 +127,28 @@ namespace Emotion_Equalizer
 			if (hasSomePurchase && IsMainPage)
 			{
 				await NavigateToRootPage();
+			}
+		}
+
+		/// <summary>
+		/// The alert for a failed server call; LoginPage shows the same ones.
+		/// </summary>
+		internal static async System.Threading.Tasks.Task ShowApiErrorAsync(Page page, EApiError error)
+		{
+			switch (error)
+			{
+				case EApiError.LoginInvalid:
+					await page.DisplayAlert("Error", "Incorrect login. Please enter correct login and try again", "OK");
+					return;
+				case EApiError.PasswordInvalid:
+					await page.DisplayAlert("Error", "Incorrect password. Please enter correct password and try again", "OK");
+					return;
+				case EApiError.NoInternent:
+					await page.DisplayAlert("Error", "Internet connection problem occured. Turn on your internet cоnnection and try again", "OK");
+					return;
+				case EApiError.ServerBroken:
+					await page.DisplayAlert("Error", "Server error occured. Please try again later", "OK");
+					return;
 			}
 		}
 

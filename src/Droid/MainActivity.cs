@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Views;
 using HockeyApp.Android;
 using HockeyApp.Android.Metrics;
-using Plugin.CurrentActivity;
 using Plugin.InAppBilling;
 using Plugin.MediaManager;
 using System;

@@ -1,0 +1,10 @@
+namespace Emotion_Equalizer.Enums
+{
+    public enum EApiError
+    {
+        LoginInvalid,
+        PasswordInvalid,
+        NoInternent,
+        ServerBroken
+    }
+}

@@ -1,0 +1,9 @@
+namespace Emotion_Equalizer.Enums
+{
+    public enum EPurchases
+    {
+        MonthSubscribe,
+        YearSubscribe,
+        UnlimitedPurchase
+    }
+}

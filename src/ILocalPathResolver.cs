@@ -1,0 +1,7 @@
+namespace Emotion_Equalizer
+{
+    public interface ILocalPathResolver
+    {
+        string GetFullPath(string fileName);
+    }
+}

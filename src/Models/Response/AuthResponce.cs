@@ -1,0 +1,6 @@
+namespace Emotion_Equalizer.Models.Response
+{
+    public sealed class AuthResponce
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace Emotion_Equalizer
+{
+    public enum ScreenVariant
+    {
+        HomeScreen,
+        Introduction,
+        SafePlace,
+        VerbalAndWritten,
+        SoundsAndPhysicalMovement,
+        NoticeAllowWelcome,
+        MoreInfo,
+        Shop
+    }
+}
