@@ -21,8 +21,12 @@ namespace Emotion_Equalizer.Tests
     public abstract class AppTest : IDisposable
     {
         protected static readonly string ServerData = Path.Combine(Path.GetTempPath(), "ee-server-" + Guid.NewGuid());
-        protected static readonly string ServerUrl = StartServer();
         private MainActivity _activity;
+
+        static AppTest()
+        {
+            StartServer();
+        }
 
         protected AppTest()
         {
@@ -38,7 +42,7 @@ namespace Emotion_Equalizer.Tests
 
         protected static RootPage Root => ((NavigationPage)Application.Current.MainPage).CurrentPage as RootPage;
 
-        private static string StartServer()
+        private static void StartServer()
         {
             Directory.CreateDirectory(AudioFolder);
             foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "audio")))
@@ -47,8 +51,8 @@ namespace Emotion_Equalizer.Tests
             var server = StandInServer.Server.Build(new[] { "--urls", "http://127.0.0.1:0" }, ServerData);
             server.StartAsync().Wait();
             string url = server.Urls.First();
-            HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = new WebProxy(url);
-            return url;
+            HttpClient.DefaultProxy = new WebProxy(url);
+            WebRequest.DefaultWebProxy = new WebProxy(url);
         }
 
         protected void Launch()
@@ -70,7 +74,7 @@ namespace Emotion_Equalizer.Tests
             var deadline = DateTime.UtcNow.AddSeconds(seconds);
             while (!condition() && DateTime.UtcNow < deadline)
                 Thread.Sleep(50);
-            Assert.True(condition(), what);
+            lock (Screen.Lines) Assert.True(condition(), what + " on the screen:\n" + string.Join("\n", Screen.Lines));
         }
 
         protected static bool Printed(string text)
