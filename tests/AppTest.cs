@@ -21,7 +21,7 @@ namespace Emotion_Equalizer.Tests
     public abstract class AppTest : IDisposable
     {
         protected static readonly string ServerData = Path.Combine(Path.GetTempPath(), "ee-server-" + Guid.NewGuid());
-        private MainActivity _activity;
+        protected MainActivity Activity { get; private set; }
 
         static AppTest()
         {
@@ -57,8 +57,8 @@ namespace Emotion_Equalizer.Tests
 
         protected void Launch()
         {
-            _activity = new MainActivity();
-            _activity.PerformCreate(null);
+            Activity = new MainActivity();
+            Activity.PerformCreate(null);
         }
 
         /// <summary>What an earlier sign-in leaves saved: the account and the trial's start.</summary>
@@ -85,7 +85,7 @@ namespace Emotion_Equalizer.Tests
         public void Dispose()
         {
             CrossMediaManager.Current.Stop().Wait();
-            _activity?.PerformDestroy();
+            Activity?.PerformDestroy();
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Android.Content
     {
         static readonly Dictionary<Type, Service> Services = new Dictionary<Type, Service>();
 
-        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => new SharedPreferences(name);
+        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
 
         public virtual void StartService(Intent service)
         {
@@ -57,21 +57,33 @@ namespace Android.Content
         bool Commit();
     }
 
+    /// <summary>One instance a file, as on Android, so that every caller sees every write.</summary>
     sealed class SharedPreferences : ISharedPreferences, ISharedPreferencesEditor
     {
+        static readonly Dictionary<string, SharedPreferences> Loaded = new Dictionary<string, SharedPreferences>();
         readonly string _file;
         readonly Dictionary<string, string> _values = new Dictionary<string, string>();
 
-        public SharedPreferences(string name)
+        SharedPreferences(string file)
         {
-            _file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), name + ".prefs.json");
+            _file = file;
             if (File.Exists(_file))
                 _values = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(_file));
         }
 
-        public bool GetBoolean(string key, bool defValue) => _values.TryGetValue(key, out var v) ? bool.Parse(v) : defValue;
+        public static SharedPreferences Get(string name)
+        {
+            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), name + ".prefs.json");
+            lock (Loaded)
+                return Loaded.TryGetValue(file, out var loaded) ? loaded : Loaded[file] = new SharedPreferences(file);
+        }
 
-        public string GetString(string key, string defValue) => _values.TryGetValue(key, out var v) ? v : defValue;
+        public bool GetBoolean(string key, bool defValue) => bool.Parse(GetString(key, defValue.ToString()));
+
+        public string GetString(string key, string defValue)
+        {
+            lock (this) return _values.TryGetValue(key, out var v) ? v : defValue;
+        }
 
         public ISharedPreferencesEditor Edit() => this;
 
@@ -79,13 +91,13 @@ namespace Android.Content
 
         public ISharedPreferencesEditor PutString(string key, string value)
         {
-            _values[key] = value;
+            lock (this) _values[key] = value;
             return this;
         }
 
         public bool Commit()
         {
-            File.WriteAllText(_file, JsonSerializer.Serialize(_values));
+            lock (this) File.WriteAllText(_file, JsonSerializer.Serialize(_values));
             return true;
         }
     }

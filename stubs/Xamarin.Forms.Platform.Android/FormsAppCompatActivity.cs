@@ -69,17 +69,18 @@ namespace Xamarin.Forms.Platform.Android
             if (element is Page page && !page.IsPlatformEnabled)
             {
                 page.IsPlatformEnabled = true;
-                if (page is MasterDetailPage)
-                    page.PropertyChanged += OnDrawerChanged;
+                if (page is MasterDetailPage || page is NavigationPage)
+                    page.PropertyChanged += OnContainerChanged;
             }
             if (element is Page)
                 foreach (Element child in ((IElementController)element).LogicalChildren)
                     Enable(child);
         }
 
-        void OnDrawerChanged(object sender, PropertyChangedEventArgs e)
+        void OnContainerChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(MasterDetailPage.IsPresented) || e.PropertyName == nameof(MasterDetailPage.Detail))
+            if (e.PropertyName == nameof(MasterDetailPage.IsPresented) || e.PropertyName == nameof(MasterDetailPage.Detail)
+                || e.PropertyName == nameof(NavigationPage.CurrentPage))
                 Update();
         }
 
