@@ -15,14 +15,14 @@ namespace Emotion_Equalizer.Tests
 
         private static bool Playing => CrossMediaManager.Current.Status == MediaPlayerStatus.Playing;
 
-        /// <summary>Opens Safe Place from home and plays its instructions (41 s) for a second.</summary>
+        /// <summary>Opens Safe Place from home and plays its instructions (41 s) until its time shows.</summary>
         private void PlayInstructions()
         {
             SignedIn();
             Launch();
             Screen.Tap("Safe Place");
             Screen.Tap("instructionsPlayer/Play");
-            Until(() => Playing && Position >= 1, "playing");
+            Until(() => Screen.Find<Player>("instructionsPlayer").IsTimeAvailable, "playing");
         }
 
         [Fact]

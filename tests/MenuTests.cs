@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Plugin.MediaManager;
+using Plugin.MediaManager.Abstractions.Enums;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -53,7 +54,7 @@ namespace Emotion_Equalizer.Tests
 
             Screen.Tap("Safe Place");
             Screen.Tap("instructionsPlayer/Play");
-            Until(() => Screen.Find<Button>("instructionsPlayer/Pause") != null, "playing");
+            Until(() => CrossMediaManager.Current.Status == MediaPlayerStatus.Playing, "playing from the file");
             Assert.StartsWith("file://" + Documents, CrossMediaManager.Current.MediaQueue.Current.Url);
 
             Screen.Tap("Menu");
