@@ -55,6 +55,21 @@ namespace Emotion_Equalizer.Tests
             WebRequest.DefaultWebProxy = new WebProxy(url);
         }
 
+        /// <summary>Runs the action while the server lacks one audio file.</summary>
+        protected static void WithoutServerFile(string name, Action action)
+        {
+            string file = Path.Combine(AudioFolder, name);
+            File.Move(file, file + ".away");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                File.Move(file + ".away", file);
+            }
+        }
+
         protected void Launch()
         {
             Activity = new MainActivity();

@@ -1,4 +1,3 @@
-using System.IO;
 using Android.App;
 using Plugin.MediaManager;
 using Plugin.MediaManager.Abstractions.Enums;
@@ -84,9 +83,7 @@ namespace Emotion_Equalizer.Tests
         [Fact]
         public void AMissingFileShowsTheAlert()
         {
-            string file = Path.Combine(AudioFolder, "SafePlaceExercise.mp3");
-            File.Move(file, file + ".away");
-            try
+            WithoutServerFile("SafePlaceExercise.mp3", () =>
             {
                 SignedIn();
                 Launch();
@@ -94,11 +91,7 @@ namespace Emotion_Equalizer.Tests
                 Screen.Tap("exersicesPlayer/Play");
                 Until(() => Printed("Something went wrong"), "alert");
                 Assert.Equal("Play", Screen.Find<Button>("exersicesPlayer/Play").Text);
-            }
-            finally
-            {
-                File.Move(file + ".away", file);
-            }
+            });
         }
     }
 }

@@ -68,20 +68,14 @@ namespace Emotion_Equalizer.Tests
         [Fact]
         public void AFileMissingOnTheServerAlertsAndLeavesNoPartialFile()
         {
-            string missing = Path.Combine(AudioFolder, "IntroductionExercise.mp3");
-            File.Move(missing, missing + ".away");
-            try
+            WithoutServerFile("IntroductionExercise.mp3", () =>
             {
                 OpenMenu();
                 Screen.Tap("Switch");
                 Until(() => Printed("No internet connection"), "alert");
                 Assert.Equal(new[] { "IntroductionInstructions.mp3" }, Downloaded.Select(Path.GetFileName));
                 Assert.False(Constants.isAudio("IntroductionExercise.mp3"));
-            }
-            finally
-            {
-                File.Move(missing + ".away", missing);
-            }
+            });
         }
 
         [Fact]

@@ -28,13 +28,11 @@ namespace Android.Views
     [Flags]
     public enum WindowManagerFlags { Fullscreen = 1024 }
 
+    /// <summary>The text screen has no full-screen mode and no status bar: the window takes both and shows neither.</summary>
     public class Window
     {
-        public WindowManagerFlags Flags { get; private set; } = WindowManagerFlags.Fullscreen;
-        public Graphics.Color StatusBarColor { get; private set; }
+        public void ClearFlags(WindowManagerFlags flags) { }
 
-        public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
-
-        public void SetStatusBarColor(Graphics.Color color) => StatusBarColor = color;
+        public void SetStatusBarColor(Graphics.Color color) { }
     }
 }
