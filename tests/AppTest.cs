@@ -72,6 +72,7 @@ namespace Emotion_Equalizer.Tests
 
         protected void Launch()
         {
+            Activity?.PerformDestroy();
             Activity = new MainActivity();
             Activity.PerformCreate(null);
         }

@@ -52,6 +52,9 @@ namespace Emotion_Equalizer.Tests
             Assert.Equal(10, Downloaded.Length);
             Assert.All(AudioFiles, name => Assert.True(Constants.isAudio(name)));
 
+            Launch();
+            Screen.Tap("Menu");
+            Assert.True(Screen.Find<Switch>("Switch").IsToggled);
             Screen.Tap("Safe Place");
             Screen.Tap("instructionsPlayer/Play");
             Until(() => CrossMediaManager.Current.Status == MediaPlayerStatus.Playing, "playing from the file");
