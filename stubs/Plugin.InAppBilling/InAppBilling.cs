@@ -19,7 +19,6 @@ namespace Plugin.InAppBilling.Abstractions
     public class InAppBillingPurchase
     {
         public string Id { get; set; }
-        public string ProductId { get; set; }
     }
 
     public class InAppBillingPurchaseException : Exception
@@ -51,7 +50,6 @@ namespace Plugin.InAppBilling
     {
         const int PurchaseRequestCode = 1001;
         static TaskCompletionSource<InAppBillingPurchase> _pending;
-        static string _pendingProductId;
         static bool _payNext;
 
         /// <summary>For tests only: the store answers the next purchase paid.</summary>
@@ -64,7 +62,6 @@ namespace Plugin.InAppBilling
         public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType, string payload)
         {
             var pending = _pending = new TaskCompletionSource<InAppBillingPurchase>();
-            _pendingProductId = productId;
             bool paid = _payNext;
             _payNext = false;
             ((Activity)Xamarin.Forms.Forms.Context).DeliverResult(PurchaseRequestCode, paid ? Result.Ok : Result.Canceled, null);
@@ -78,7 +75,7 @@ namespace Plugin.InAppBilling
                 return;
             _pending = null;
             if (resultCode == Result.Ok)
-                pending.TrySetResult(new InAppBillingPurchase { Id = Guid.NewGuid().ToString(), ProductId = _pendingProductId });
+                pending.TrySetResult(new InAppBillingPurchase { Id = Guid.NewGuid().ToString() });
             else
                 pending.TrySetException(new InAppBillingPurchaseException(PurchaseError.PaymentNotAllowed));
         }

@@ -28,16 +28,11 @@ namespace Plugin.MediaManager.Abstractions.EventArguments
         public TimeSpan Duration { get; }
     }
 
-    public class MediaFailedEventArgs : EventArgs
-    {
-        public MediaFailedEventArgs(Exception exception) { Exception = exception; }
-        public Exception Exception { get; }
-    }
+    public class MediaFailedEventArgs : EventArgs { }
 
     public class MediaFileFailedEventArgs : EventArgs
     {
-        public MediaFileFailedEventArgs(Exception exception, IMediaFile file) { Exception = exception; File = file; }
-        public Exception Exception { get; }
+        public MediaFileFailedEventArgs(IMediaFile file) { File = file; }
         public IMediaFile File { get; }
     }
 }

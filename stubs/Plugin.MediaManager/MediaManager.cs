@@ -130,11 +130,11 @@ namespace Plugin.MediaManager
                 using (var mpeg = new MpegFile(new MemoryStream(data)))
                     duration = mpeg.Duration;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 if (generation != _generation) return;
                 SetStatus(MediaPlayerStatus.Failed);
-                MediaFileFailed?.Invoke(this, new MediaFileFailedEventArgs(e, mediaFile));
+                MediaFileFailed?.Invoke(this, new MediaFileFailedEventArgs(mediaFile));
                 return;
             }
             lock (_sync)
