@@ -334,12 +334,18 @@ namespace Emotion_Equalizer
 
         private void PlayerSlidingBeginned(TimeSpan timeSpan)
         {
+            if (currentPlayerControl == null)
+                return;
+
             // Keeps the timer from moving the slider while the user drags it.
             currentPlayerControl.BlockTimerAutoinkrement = true;
         }
 
         private async void PlayerSlidingEnded(TimeSpan timeSpan)
         {
+            if (currentPlayerControl == null)
+                return;
+
             await CrossMediaManager.Current.Seek(timeSpan);
 
             // On iOS the timer stays blocked for three more seconds after the seek, so a stale

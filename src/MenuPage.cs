@@ -229,10 +229,13 @@ namespace Emotion_Equalizer
 				Constants.saveAudioKey(Constants.is_switchedOn, true);
 				Constants.saveAudioKey(Constants.is_downloading, true);
 				this.stacklayout.IsVisible = true;
-				cts = new System.Threading.CancellationTokenSource();
+				var source = cts = new System.Threading.CancellationTokenSource();
 				// The page keeps cts only while the download runs; it is nulled afterwards so a
-				// later "off" toggle has nothing to cancel.
+				// later "off" toggle has nothing to cancel. A download that was cancelled and
+				// replaced by a newer one leaves the newer one's source and flags alone.
 				await DownloadFiles(cts.Token);
+				if (cts != source)
+					return;
 				cts = null;
 				Constants.saveAudioKey(Constants.is_downloading, false);
 				this.stacklayout.IsVisible = false;
@@ -250,35 +253,35 @@ namespace Emotion_Equalizer
 		private async Task DownloadFiles(CancellationToken cToken)
         {
             int i;
-            // Files are fetched one at a time; files already on disk are skipped, so a restarted
-            // download resumes where it stopped.
+            // Files are fetched one at a time; files already on disk and marked downloaded are
+            // skipped, so a restarted download resumes where it stopped.
             for (i = 0; i < FILE_NAMES.Length; ++i)
 			{
 				if(cToken.IsCancellationRequested) break;
 				string localPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FILE_NAMES[i]);
-				if (!File.Exists(localPath))
+				if (!File.Exists(localPath) || !Constants.isAudio(FILE_NAMES[i]))
 				{
 					Uri uri = new Uri(Constants.BASE_URL + FILE_NAMES[i]);
+					// Each download writes to a file of its own and moves it to localPath only once
+					// complete, so a killed app or a cancelled download leaves no partial file there.
+					string partPath = Path.GetTempFileName();
 
 					try
 					{
 						using (WebClient webClient = new WebClient())
 						using (cToken.Register(webClient.CancelAsync))
 						{
-							Task download = webClient.DownloadFileTaskAsync(uri, localPath);
+							Task download = webClient.DownloadFileTaskAsync(uri, partPath);
 							// Each file gets one minute; a slower download is treated like a
 							// network failure.
 							Task delayTask = Task.Delay(TimeSpan.FromMinutes(1));
 
 							Task task = await Task.WhenAny(download, delayTask);
-							// Reads this.cts rather than cToken, so it assumes the field still
-							// holds the source that issued the token.
-							if (task == delayTask && !this.cts.IsCancellationRequested)
+							if (task == delayTask && !cToken.IsCancellationRequested)
 							{
 								webClient.CancelAsync();
-                                // Deletes the partial file so the next run does not skip it as
-                                // already downloaded.
-                                await ClearMessAndDisplayAlertAsync(localPath, cToken);
+                                // Deletes the partial file.
+                                await ClearMessAndDisplayAlertAsync(partPath, cToken);
 								break;
 							} 
                             else {
@@ -290,12 +293,13 @@ namespace Emotion_Equalizer
 					}
                     catch (WebException) 
                     {
-                        await ClearMessAndDisplayAlertAsync(localPath, cToken);
+                        await ClearMessAndDisplayAlertAsync(partPath, cToken);
                         break;
 					}
 
                     // Marked only after a complete download; every failure path breaks out before
                     // this line.
+                    File.Move(partPath, localPath, true);
                     Constants.saveAudioKey(FILE_NAMES[i], true);
 				}
 			}

@@ -94,6 +94,30 @@ namespace Emotion_Equalizer.Tests
         }
 
         [Fact]
+        public void SwitchingOnAgainWhileTheCancelledDownloadEndsDownloadsEverything()
+        {
+            OpenMenu();
+            Screen.Tap("Switch");
+            Screen.Tap("Switch");
+            Screen.Tap("Switch");
+            Until(() => !Constants.isAudio(Constants.is_downloading), "downloaded");
+            Assert.Equal(10, Downloaded.Length);
+            Assert.All(AudioFiles, name => Assert.True(Constants.isAudio(name)));
+        }
+
+        [Fact]
+        public void AFileLeftPartWayByAKilledDownloadIsFetchedAgain()
+        {
+            OpenMenu();
+            string partial = Path.Combine(Documents, "IntroductionInstructions.mp3");
+            File.WriteAllBytes(partial, new byte[100]);
+            Screen.Tap("Switch");
+            Until(() => !Constants.isAudio(Constants.is_downloading), "downloaded");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(AudioFolder, "IntroductionInstructions.mp3")), File.ReadAllBytes(partial));
+            Assert.True(Constants.isAudio("IntroductionInstructions.mp3"));
+        }
+
+        [Fact]
         public void MoreInfoLinksOpenTheirAddresses()
         {
             OpenMenu();
