@@ -159,11 +159,6 @@ namespace Emotion_Equalizer
 
         private void OnPlayingStatusChanged(object sender, Plugin.MediaManager.Abstractions.EventArguments.StatusChangedEventArgs e)
         {
-            var self = this;
-            var eStatus = e.Status;
-            var audioSt = CrossMediaManager.Current.AudioPlayer.Status;
-            var mediaSt = CrossMediaManager.Current.Status;
-
             // Stored before the main-thread post, so the duplicate check works even while earlier
             // updates are still queued.
             if (curStatus == e.Status)
@@ -175,12 +170,7 @@ namespace Emotion_Equalizer
 
             Device.BeginInvokeOnMainThread(() =>
             {
-                var h = self.GetHashCode();
-                eStatus = e.Status;
-                audioSt = CrossMediaManager.Current.AudioPlayer.Status;
-                mediaSt = CrossMediaManager.Current.Status;
-
-                SetPlayerState(eStatus, "OnPlayingStatusChanged");
+                SetPlayerState(e.Status, "OnPlayingStatusChanged");
             });
         }
 
