@@ -83,9 +83,7 @@ namespace Emotion_Equalizer
         public static bool isAudio(string key)
         {
             var prefs = Forms.Context.GetSharedPreferences("Audio_File", FileCreationMode.Append);
-            var prefEditor = prefs.Edit();
-            var isChecked = prefs.GetBoolean(key, false);
-            return isChecked;
+            return prefs.GetBoolean(key, false);
         }
 
         /// <summary>
@@ -94,9 +92,7 @@ namespace Emotion_Equalizer
         public static bool isSwitched()
         {
             var prefs = Forms.Context.GetSharedPreferences("Audio_File", FileCreationMode.Append);
-            var prefEditor = prefs.Edit();
-            var isSwitched = prefs.GetBoolean(is_switchedOn, false);
-            return isSwitched;
+            return prefs.GetBoolean(is_switchedOn, false);
         }
     }
 }
