@@ -5,9 +5,6 @@ namespace Emotion_Equalizer
 {
     public class MainLink : Label
     {
-        /// <summary>
-        /// HorizontalOptions is set twice to the same value; the second assignment has no effect.
-        /// </summary>
         public MainLink(string name)
         {
             Text = name;
@@ -18,9 +15,8 @@ namespace Emotion_Equalizer
             VerticalTextAlignment = TextAlignment.Center;
             // Device.OnPlatform takes its values in iOS, Android, Windows order; the Android value
             // names the font asset file followed by "#" and the family name.
-            FontFamily = Device.OnPlatform("Myriad Pro", "MyriadPro_Regular.otf#Myriad Pro", ""); ;
-            HorizontalOptions = LayoutOptions.StartAndExpand;
+            FontFamily = Device.OnPlatform("Myriad Pro", "MyriadPro_Regular.otf#Myriad Pro", "");
             Margin = new Thickness(30, 5, 0, 5);
         }
-    };
+    }
 }
