@@ -44,18 +44,18 @@ namespace Emotion_Equalizer.Droid
             _mediaManager = (MediaManagerImplementation)CrossMediaManager.Current;
             _mediaManager.MediaNotificationManager = new EquaizerMediaNotificationManager(Android.App.Application.Context, typeof(EqualizerMediaService));
             _mediaManager.MediaSessionManager =
-                new Plugin.MediaManager.MediaSession.MediaSessionManager(Android.App.Application.Context, typeof(EqualizerMediaService), (Plugin.MediaManager.Abstractions.IMediaManager)_mediaManager);
+                new Plugin.MediaManager.MediaSession.MediaSessionManager(Android.App.Application.Context, typeof(EqualizerMediaService), _mediaManager);
 
             // Setting up the notification actions
             _mediaManager.MediaSessionManager.OnNotificationActionFired += async (sender, action) =>
             {
-                if (action.Equals("com.companyname.emotion_equalizer.FOREWORD"))
+                if (action.Equals(Constants.Foreword))
                 {
                     // Forward skips only when more than 15 s remain. Otherwise playback stops.
                     // Example: duration 10:00 at 9:50 leaves 10 s, so it stops.
-                    if ((_mediaManager.Duration - _mediaManager.Position).TotalSeconds > 15)
+                    if ((_mediaManager.Duration - _mediaManager.Position).TotalSeconds > Constants.TIME_SWITCH_SECONDS)
                     {
-                        await _mediaManager.Seek(_mediaManager.Position + TimeSpan.FromSeconds(15));
+                        await _mediaManager.Seek(_mediaManager.Position + TimeSpan.FromSeconds(Constants.TIME_SWITCH_SECONDS));
                     }
                     else
                     { 
@@ -63,13 +63,13 @@ namespace Emotion_Equalizer.Droid
                     }
                 }
                     
-                else if (action.Equals("com.companyname.emotion_equalizer.BACKWORD"))
+                else if (action.Equals(Constants.Backword))
                 {
                     // Backward skips only past the first 15 s, so it never seeks before zero. At
                     // 0:10 playback stops instead.
-                    if ((_mediaManager.Position).TotalSeconds > 15)
+                    if (_mediaManager.Position.TotalSeconds > Constants.TIME_SWITCH_SECONDS)
                     { 
-                        await _mediaManager.Seek(_mediaManager.Position - TimeSpan.FromSeconds(15));
+                        await _mediaManager.Seek(_mediaManager.Position - TimeSpan.FromSeconds(Constants.TIME_SWITCH_SECONDS));
                     }
                    else
                     {
