@@ -18,13 +18,12 @@ namespace Emotion_Equalizer
 
 		static PurchasePage()
 		{
-			Dictionary<EPurchases, string> initMap = new Dictionary<EPurchases, string>
+			PURCHASE_TYPE_STRINGS = new Dictionary<EPurchases, string>
 			{
 				{ EPurchases.MonthSubscribe, MONTH_SUBSCRIION_TEXT },
 				{ EPurchases.YearSubscribe, YEAR_SUBSCRIION_TEXT },
 				{ EPurchases.UnlimitedPurchase, APP_PURCASED_TEXT }
 			};
-			PURCHASE_TYPE_STRINGS = initMap;
 		}
 		public PurchasePage()
 		{
