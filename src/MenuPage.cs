@@ -14,7 +14,7 @@ namespace Emotion_Equalizer
     /// </summary>
     public class MenuPage : ContentPage
 	{
-		StackLayout stacklayout, load_delete;
+		StackLayout load_download, load_delete;
 		private Switch switcher;
 		/// <summary>
 		/// Each name is both the local file name under MyDocuments and the last segment of the
@@ -52,7 +52,7 @@ namespace Emotion_Equalizer
 			// add a handler for the Toggled event  
 			switcher.Toggled += switcher_Toggled;
 
-			this.stacklayout = new StackLayout {
+			this.load_download = new StackLayout {
 				Margin = new Thickness(3, 0, 0, 15),
 				WidthRequest = 40,
 				HeightRequest = 40,
@@ -147,7 +147,7 @@ namespace Emotion_Equalizer
 					online,
 					switcher,
 					offline,
-					this.stacklayout
+					this.load_download
 				}
 			});
 			stackLinks.Children.Add(techDownloadStackLayout);
@@ -162,10 +162,10 @@ namespace Emotion_Equalizer
 			// built.
 			if (Constants.isAudio(Constants.is_downloading))
 			{
-				stacklayout.IsVisible = true;
+				load_download.IsVisible = true;
 			}
 			else {
-				stacklayout.IsVisible = false;
+				load_download.IsVisible = false;
 			}
 			// Setting IsToggled here fires switcher_Toggled, so an "on" saved setting restarts the
 			// download of any missing files.
@@ -228,7 +228,7 @@ namespace Emotion_Equalizer
 				this.switcher.IsToggled = true;
 				Constants.saveAudioKey(Constants.is_switchedOn, true);
 				Constants.saveAudioKey(Constants.is_downloading, true);
-				this.stacklayout.IsVisible = true;
+				this.load_download.IsVisible = true;
 				var source = cts = new System.Threading.CancellationTokenSource();
 				// The page keeps cts only while the download runs; it is nulled afterwards so a
 				// later "off" toggle has nothing to cancel. A download that was cancelled and
@@ -238,14 +238,14 @@ namespace Emotion_Equalizer
 					return;
 				cts = null;
 				Constants.saveAudioKey(Constants.is_downloading, false);
-				this.stacklayout.IsVisible = false;
+				this.load_download.IsVisible = false;
 			}
 			else {
                 // Cancelling makes DownloadFiles stop before its next file and aborts the current
                 // WebClient transfer through the registered callback.
                 cts?.Cancel();
 				this.switcher.IsToggled = false;
-				this.stacklayout.IsVisible = false;
+				this.load_download.IsVisible = false;
 				Constants.saveAudioKey(Constants.is_switchedOn, false);
 				Constants.saveAudioKey(Constants.is_downloading, false);
             }
