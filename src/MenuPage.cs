@@ -157,7 +157,7 @@ namespace Emotion_Equalizer
             BackgroundImage = "slide.png";
             BackgroundColor = Color.Red;
             Title = "Menu";
-            Icon = (FileImageSource)"menu_icon.png";
+            Icon = "menu_icon.png";
 			// Restores the spinner if a download was flagged as running when the page was last
 			// built.
 			if (Constants.isAudio(Constants.is_downloading))
@@ -229,7 +229,7 @@ namespace Emotion_Equalizer
 				Constants.saveAudioKey(Constants.is_switchedOn, true);
 				Constants.saveAudioKey(Constants.is_downloading, true);
 				this.load_download.IsVisible = true;
-				var source = cts = new System.Threading.CancellationTokenSource();
+				var source = cts = new CancellationTokenSource();
 				// The page keeps cts only while the download runs; it is nulled afterwards so a
 				// later "off" toggle has nothing to cancel. A download that was cancelled and
 				// replaced by a newer one leaves the newer one's source and flags alone.
