@@ -22,11 +22,11 @@ namespace Emotion_Equalizer
 		/// </summary>
 		private static readonly string[] FILE_NAMES = new[]
 		{
-			"IntroductionInstructions.mp3", "IntroductionExercise.mp3",
-			"VerbalMentalInstructions.mp3",	"VerbalMentalExercise.mp3",
-			"SoundsPhysicalMovementInstructions.mp3", "SoundsPhysicalMovementExercise.mp3",
-			"NoticeAllowWelcomeInstructions.mp3", "NoticeAllowWelcomeExercise.mp3",
-			"SafePlaceInstructions.mp3", "SafePlaceExercise.mp3"
+			Constants.FileNames.INTRODUCTION_INSTRUCTIONS, Constants.FileNames.INTRODUCTION_EXERCISE,
+			Constants.FileNames.VERBAL_WRITTEN_INSTRUCTIONS, Constants.FileNames.VERBAL_WRITTEN_EXERCISE,
+			Constants.FileNames.SOUNDS_PHYSICAL_MOVEMENT_INSTRUCTIONS, Constants.FileNames.SOUNDS_PHYSICAL_MOVEMENT_EXERCISE,
+			Constants.FileNames.NOTICE_ALLOW_WELCOME_INSTRUCTIONS, Constants.FileNames.NOTICE_ALLOW_WELCOME_EXERCISE,
+			Constants.FileNames.SAFE_PLACE_INSTRUCTIONS, Constants.FileNames.SAFE_PLACE_EXERCISE
 		};
 		
 		CancellationTokenSource cts;

@@ -22,11 +22,11 @@ namespace Emotion_Equalizer
 
 		private static readonly IDictionary<ScreenVariant, Tuple<string,string>> FILE_NAME_PAIRS = new Dictionary<ScreenVariant, Tuple<string, string>>
 		{
-			{ScreenVariant.Introduction, new Tuple<string, string>("IntroductionInstructions.mp3","IntroductionExercise.mp3") }, 
-			{ScreenVariant.SafePlace, new Tuple<string, string>("SafePlaceInstructions.mp3","SafePlaceExercise.mp3") }, 
-			{ScreenVariant.VerbalAndWritten, new Tuple<string, string>("VerbalMentalInstructions.mp3","VerbalMentalExercise.mp3") }, 
-			{ScreenVariant.SoundsAndPhysicalMovement, new Tuple<string, string>("SoundsPhysicalMovementInstructions.mp3","SoundsPhysicalMovementExercise.mp3") }, 
-			{ScreenVariant.NoticeAllowWelcome, new Tuple<string, string>("NoticeAllowWelcomeInstructions.mp3","NoticeAllowWelcomeExercise.mp3") }
+			{ScreenVariant.Introduction, new Tuple<string, string>(Constants.FileNames.INTRODUCTION_INSTRUCTIONS,Constants.FileNames.INTRODUCTION_EXERCISE) }, 
+			{ScreenVariant.SafePlace, new Tuple<string, string>(Constants.FileNames.SAFE_PLACE_INSTRUCTIONS,Constants.FileNames.SAFE_PLACE_EXERCISE) }, 
+			{ScreenVariant.VerbalAndWritten, new Tuple<string, string>(Constants.FileNames.VERBAL_WRITTEN_INSTRUCTIONS,Constants.FileNames.VERBAL_WRITTEN_EXERCISE) }, 
+			{ScreenVariant.SoundsAndPhysicalMovement, new Tuple<string, string>(Constants.FileNames.SOUNDS_PHYSICAL_MOVEMENT_INSTRUCTIONS,Constants.FileNames.SOUNDS_PHYSICAL_MOVEMENT_EXERCISE) }, 
+			{ScreenVariant.NoticeAllowWelcome, new Tuple<string, string>(Constants.FileNames.NOTICE_ALLOW_WELCOME_INSTRUCTIONS,Constants.FileNames.NOTICE_ALLOW_WELCOME_EXERCISE) }
 		};
 
 		private static readonly IDictionary<ScreenVariant,string> LOCAL_HTML_NAMES = new Dictionary<ScreenVariant, string>
